@@ -16,7 +16,7 @@ public class SeaLevel : FunctionList
         if(player != null)
         {
             // Only projectiles moving under gravity are killed by the water; others pass through.
-            if(player.moveType == PlayerWeapon_Move.gravity)
+            if(player.moveType == PlayerMissleType.Down)
             {
                 PlayAudio("water" + Random.Range(0, 2), 1f, 1f);
                 NewParticleSystem("water splash01", new Vector3(other.transform.position.x, seaLevel, 0), new Vector3(1.5f,1.5f,1.5f), 1f);
