@@ -435,7 +435,7 @@ public class Level
         shooter.cooldown_iceBeam = 3f;
         shooter.iceCubeHealth = 1f;
         var cube = new GameObject("Ice Cube");
-        EnemyData ice = Unit<EnemyData>(cube, SpecifiedTypeA.none, 1f, 0f, 0.75f);
+        EnemyData ice = Unit<EnemyData>(cube, SpecifiedTypeA.none, 1f, 0f, 0.4f);
         ice.ut_class = UnitClass.weapon;
         ice.ut_typeB = SpecifiedTypeB.weapon_iceShooter;
         ice.isOffensive = false;

@@ -58,6 +58,7 @@ public class PauseMenu : MonoBehaviour
     {
         // Sets Game paused to true
         gamePaused = true;
+        FunctionList.isPaused = true;
 
         // Disables camera and player scripts to stop player from doing anything
         cameraScript.enabled = false;
@@ -74,6 +75,7 @@ public class PauseMenu : MonoBehaviour
     {
         // Sets gamePaused to false to resume gameplay
         gamePaused = false;
+        FunctionList.isPaused = false;
 
         // Turns the scripts back on so the player can control the game
         cameraScript.enabled = true;
