@@ -32,6 +32,8 @@ public class Level
         "freezing0", "freezing1", "iceberg0", "iceberg1", "laser1", "turning0", "water0", "water1", "BigMine0", "BigMine1", "BigMine2",
     };
 
+    static readonly string[] Inputs = { "left", "right", "up", "down", "fire1", "fire2", "cancel", "escape", "r", "resume", "quit" };
+
     static readonly string[] Effects = { "fire01", "fire02", "fire03", "fire04", "smoke01", "water splash01" };
 
     public static Level Build()
@@ -43,6 +45,8 @@ public class Level
 
         foreach (string sound in Sounds)
             Engine.AddResource("Audio/SoundEffect/" + sound, new AudioClip(sound, 1f));
+        // The boss music, under the path that SpawnMainBoss loads it from.
+        Engine.AddResource("Audio/BGM/[MapleStory BGM] Horntail", new AudioClip("boss music", 120f));
         foreach (string effect in Effects)
         {
             var fx = new GameObject(effect);
@@ -214,6 +218,8 @@ public class Level
     /// <summary>Holds the inputs for the given frames; resume and quit click the pause menu's buttons first.</summary>
     public void Run(int frames, params string[] inputs)
     {
+        string unknown = inputs.FirstOrDefault(i => Array.IndexOf(Inputs, i) < 0);
+        if (unknown != null) throw new ArgumentException("unknown input: " + unknown);
         Engine.Axes.Clear();
         Engine.Buttons.Clear();
         Engine.Keys.Clear();
@@ -231,7 +237,6 @@ public class Level
                 case "r": Engine.Keys.Add(KeyCode.R); break;
                 case "resume": Actions.ResumeButtonClick(); break;
                 case "quit": Actions.QuitGame(); break;
-                default: throw new ArgumentException("unknown input: " + input);
             }
         for (int i = 0; i < frames && !Ended; i++)
             Engine.Frame();

@@ -57,6 +57,8 @@ public class BossTests : LevelTest
         Assert.Equal(0.5f, music.volume, 2);
 
         RunUntil(() => level.UI.tx_timer.text == "Infinity", 100);
+        Assert.Equal("boss music", music.clip.name);
+        Assert.Equal(1f, music.volume);
         GameObject rising = Clones("Rising Boss").Single();
         float y = rising.transform.position.y;
         level.Run(100);

@@ -14,7 +14,7 @@ namespace UnityEngine
 
         public Material() { }
 
-        public Material(Material source)
+        internal Material(Material source)
         {
             color = source.color;
             mainTextureOffset = source.mainTextureOffset;
