@@ -78,9 +78,9 @@ namespace UnityEngine
                 float m00 = 1 - 2 * (y * y + z * z), m02 = 2 * (x * z + w * y), m10 = 2 * (x * y + w * z);
                 float m11 = 1 - 2 * (x * x + z * z), m12 = 2 * (y * z - w * x), m20 = 2 * (x * z - w * y);
                 float m22 = 1 - 2 * (x * x + y * y);
-                float sinX = Mathf.Clamp(-m12, -1f, 1f);
-                float ex = (float)Math.Asin(sinX), ey, ez;
-                if (Math.Abs(sinX) < 0.99999f)
+                float cosX = (float)Math.Sqrt(m02 * m02 + m22 * m22);
+                float ex = (float)Math.Atan2(-m12, cosX), ey, ez;
+                if (cosX > 1e-4f)
                 {
                     ey = (float)Math.Atan2(m02, m22);
                     ez = (float)Math.Atan2(m10, m11);
