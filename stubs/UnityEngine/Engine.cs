@@ -24,7 +24,7 @@ namespace UnityEngine
         static readonly List<Invocation> invocations = new List<Invocation>();
         static readonly List<KeyValuePair<Object, long>> destroys = new List<KeyValuePair<Object, long>>();
         static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
-        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<(Type, string), (MethodInfo, bool)> methods = new Dictionary<(Type, string), (MethodInfo, bool)>();
         static HashSet<string> buttonsBefore = new HashSet<string>();
         static bool built;
         static long now, invocationOrder;
@@ -155,24 +155,25 @@ namespace UnityEngine
 
         // ===Messages===
 
-        static MethodInfo FindMethod(Type type, string name)
+        /// <summary>The method of that name with at most one parameter, and whether it takes one; looked up once a type.</summary>
+        static (MethodInfo, bool) FindMethod(Type type, string name)
         {
-            if (methods.TryGetValue((type, name), out MethodInfo found)) return found;
+            if (methods.TryGetValue((type, name), out (MethodInfo, bool) cached)) return cached;
+            MethodInfo found = null;
             for (Type t = type; t != null && found == null; t = t.BaseType)
                 found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                     .FirstOrDefault(m => m.Name == name && m.GetParameters().Length <= 1);
-            methods[(type, name)] = found;
-            return found;
+            return methods[(type, name)] = (found, found != null && found.GetParameters().Length == 1);
         }
 
         /// <summary>Calls a script's method by name; an exception is logged, as Unity does.</summary>
         internal static void Send(MonoBehaviour script, string name, object argument = null)
         {
-            MethodInfo method = FindMethod(script.GetType(), name);
+            (MethodInfo method, bool takesArgument) = FindMethod(script.GetType(), name);
             if (method == null) return;
             try
             {
-                method.Invoke(script, method.GetParameters().Length == 0 ? null : new[] { argument });
+                method.Invoke(script, takesArgument ? new[] { argument } : null);
             }
             catch (TargetInvocationException e)
             {

@@ -167,9 +167,9 @@ namespace UnityEngine
         /// <summary>One physics step: bodies, then agents, then the triggers of pairs that came to overlap.</summary>
         internal static void Step(float dt)
         {
-            foreach (GameObject go in Engine.objects.ToArray())
+            foreach (GameObject go in Engine.objects)
                 if (!go.destroyed && go.activeInHierarchy)
-                    foreach (Component c in go.components.ToArray())
+                    foreach (Component c in go.components)
                     {
                         if (c is Rigidbody body) body.Step(dt);
                         else if (c is AI.NavMeshAgent agent && agent.enabled) agent.Step(dt);
