@@ -141,8 +141,12 @@ public class EnemyTests : LevelTest
     [Fact]
     public void Turret1RisesTurnsToThePlayerAndFiresVolleysOfThree()
     {
-        Teleport(280f, -20f);
         Transform gun = level.Turret1.transform.GetChild(0).GetChild(0);
+        float down = gun.position.y;
+        level.Run(30);
+        Assert.Equal(down, gun.position.y);
+
+        Teleport(280f, -20f);
         level.Run(30);
         Assert.Equal(-33.5f, gun.position.y, 3);
 
@@ -156,6 +160,9 @@ public class EnemyTests : LevelTest
     [Fact]
     public void Turret2TurnsAndLobsTwoBombsTowardThePlayer()
     {
+        level.Run(60);
+        Assert.Empty(Clones("wp_turret2"));
+
         Teleport(480f, -20f);
         Transform gun = level.Turret2.transform.GetChild(0);
         level.Run(31);
@@ -175,6 +182,9 @@ public class EnemyTests : LevelTest
     [Fact]
     public void TheIceBeamFreezesThePlayerAndBreakingACubeFreesTheIceAndRearmsTheShooter()
     {
+        level.Run(60);
+        Assert.Empty(Clones("Ice Cube"));
+
         Teleport(800f, 0f);
         IceShooter shooter = level.IceShooter;
         RunUntil(() => Player.isFrozen, 200);

@@ -15,7 +15,7 @@ namespace UnityEngine
             public MonoBehaviour target;
             public string method;
             public long due, rate, order;
-            public bool cancelled;
+            public bool cancelled, early;
         }
 
         const long TicksPerSecond = 1000000;
@@ -26,7 +26,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
         static readonly Dictionary<(Type, string), (MethodInfo, bool)> methods = new Dictionary<(Type, string), (MethodInfo, bool)>();
         static HashSet<string> buttonsBefore = new HashSet<string>();
-        static bool built;
+        static bool built, updated;
         static long now, invocationOrder;
 
         /// <summary>Axes ("Horizontal", "Vertical"), buttons and keys held in the next frame.</summary>
@@ -55,7 +55,7 @@ namespace UnityEngine
             Keys.Clear();
             buttonsBefore.Clear();
             Errors.Clear();
-            built = false;
+            built = updated = false;
             now = 0;
             FrameCount = 0;
             SceneRequested = null;
@@ -131,6 +131,8 @@ namespace UnityEngine
                 }
 
             Physics.Step(Time.deltaTime);
+            if (!updated) RunEarlyInvocations();
+            updated = true;
 
             foreach (MonoBehaviour script in RunningScripts())
                 if (script.started && script.enabled && !script.destroyed && script.owner.activeInHierarchy)
@@ -191,7 +193,22 @@ namespace UnityEngine
                 target = target, method = method, order = invocationOrder++,
                 due = now + (long)Math.Round(delay * (double)TicksPerSecond),
                 rate = (long)Math.Round(rate * (double)TicksPerSecond),
+                early = delay == 0f && !updated,
             });
+        }
+
+        /// <summary>
+        /// As Unity documents, an invoke with time 0 made before the first frame runs in that frame
+        /// before Update, and its repeats count from that frame.
+        /// </summary>
+        static void RunEarlyInvocations()
+        {
+            foreach (Invocation i in invocations.Where(i => i.early && !i.cancelled).ToList())
+            {
+                if (i.cancelled || i.target.destroyed) { i.cancelled = true; continue; }
+                if (i.rate > 0) i.due = now + i.rate; else i.cancelled = true;
+                Send(i.target, i.method);
+            }
         }
 
         internal static void Cancel(MonoBehaviour target, string method)
