@@ -472,9 +472,9 @@ public class MiniBoss : EnemyData {
         if (f >= 175 && f <= 200)
         {
             Vector3 pos = hC.target.position;
-            // The pan target uses the camera's own offsets and clamps y to -10..40 so following
+            // The pan target uses the camera's own offsets and clamps y to cameraMinY..40 so following
             // resumes without a jump.
-            pos.y = Mathf.Clamp((pos.y + cameraScript.cameraYOffSet), -10, 40);
+            pos.y = Mathf.Clamp((pos.y + cameraScript.cameraYOffSet), cameraScript.cameraMinY, 40);
             pos.z = cameraScript.cameraZOffSet;
             Vector3 pos2 = Vector3.Lerp(cameraDefaultPos, pos, (f - 175) / 25);
             cameraScript.transform.position = pos2;

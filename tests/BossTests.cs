@@ -38,10 +38,21 @@ public class BossTests : LevelTest
         RunUntil(() => { bool paid = PopUp("+500"); if (!paid) before = Timer; return paid; }, 160);
         level.Run(1);
         Assert.Equal(System.Math.Min(99f, before + 29.98f) - 0.02f, Timer, 2);
+        Teleport(2455f, -40f);
         level.Run(30);
         Assert.True(int.Parse(level.UI.tx_score.text) >= 500);
         RunUntil(() => level.Camera.stageLock == 0f, 30);
-        RunUntil(() => boss == null, 30);
+
+        // The camera pans back to the player, low in the water, and following resumes without a jump.
+        float y = level.Camera.transform.position.y;
+        for (int i = 0; i < 30; i++)
+        {
+            level.Run(1);
+            Assert.InRange(level.Camera.transform.position.y, y - 2f, y + 2f);
+            y = level.Camera.transform.position.y;
+        }
+        Assert.True(boss == null);
+        Assert.Equal(-20f, y, 3);
     }
 
     [Fact]
