@@ -538,8 +538,10 @@ public class Level
         for (int g = 0; g < 2; g++)
         {
             var holes = Child("Holes", Child(g == 0 ? "Top Gun" : "Bottom Gun", guns, -2f, g == 0 ? 1f : -1f));
+            // In the firing pose (Euler 270, -90, 0) local y points along world x and local z along
+            // world y, so the holes stand ahead of the gun in the player's plane.
             for (int i = 0; i < 3; i++)
-                Child("Hole", holes, -1f, i * 0.3f).AddComponent<Renderer>();
+                Child("Hole", holes, 0f, -1f, (i - 1) * 0.3f).AddComponent<Renderer>();
         }
         var gatling = Child("Gatling", model);
         for (int g = 0; g < 2; g++)

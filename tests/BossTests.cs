@@ -80,6 +80,10 @@ public class BossTests : LevelTest
         Assert.True(level.BossHealth.gameObject.activeSelf);
         Assert.True(boss.GetComponent<SphereCollider>().enabled);
         RunUntil(() => Clones("wp_mainboss_missle").Any(), 400);
+        // The salvo reaches a player held ahead of the top gun, at its height.
+        Transform topGun = boss.transform.GetChild(0).GetChild(0).GetChild(0);
+        Teleport(topGun.position.x - 15f, topGun.position.y);
+        RunUntil(() => { Teleport(topGun.position.x - 15f, topGun.position.y); return Player.isDead; }, 40);
 
         boss.TakeDamage(Player.gameObject, 10);
         level.Run(1);
