@@ -131,14 +131,20 @@ namespace UnityEngine
                 }
 
             Physics.Step(Time.deltaTime);
-            if (!updated) RunEarlyInvocations();
-            updated = true;
+            if (!updated)
+            {
+                // As Unity documents, an invoke with time 0 made before the first frame runs in that
+                // frame before Update, and its repeats count from that frame.
+                updated = true;
+                foreach (Invocation i in invocations.Where(i => i.early)) i.due = now;
+                RunInvocations(i => i.early);
+            }
 
             foreach (MonoBehaviour script in RunningScripts())
                 if (script.started && script.enabled && !script.destroyed && script.owner.activeInHierarchy)
                     Send(script, "Update");
 
-            RunInvocations();
+            RunInvocations(i => true);
             RunDestroys();
             buttonsBefore = new HashSet<string>(Buttons);
         }
@@ -197,31 +203,17 @@ namespace UnityEngine
             });
         }
 
-        /// <summary>
-        /// As Unity documents, an invoke with time 0 made before the first frame runs in that frame
-        /// before Update, and its repeats count from that frame.
-        /// </summary>
-        static void RunEarlyInvocations()
-        {
-            foreach (Invocation i in invocations.Where(i => i.early && !i.cancelled).ToList())
-            {
-                if (i.cancelled || i.target.destroyed) { i.cancelled = true; continue; }
-                if (i.rate > 0) i.due = now + i.rate; else i.cancelled = true;
-                Send(i.target, i.method);
-            }
-        }
-
         internal static void Cancel(MonoBehaviour target, string method)
         {
             foreach (Invocation i in invocations)
                 if (i.target == target && i.method == method) i.cancelled = true;
         }
 
-        static void RunInvocations()
+        static void RunInvocations(Func<Invocation, bool> among)
         {
             while (true)
             {
-                List<Invocation> due = invocations.Where(i => !i.cancelled && i.due <= now)
+                List<Invocation> due = invocations.Where(i => !i.cancelled && i.due <= now && among(i))
                     .OrderBy(i => i.due).ThenBy(i => i.order).ToList();
                 if (due.Count == 0) break;
                 foreach (Invocation i in due)

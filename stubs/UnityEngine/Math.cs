@@ -28,11 +28,8 @@ namespace UnityEngine
         internal float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
         internal Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
-        {
-            t = Mathf.Clamp(t, 0f, 1f);
-            return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-        }
+        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) =>
+            new Vector3(Mathf.Lerp(a.x, b.x, t), Mathf.Lerp(a.y, b.y, t), Mathf.Lerp(a.z, b.z, t));
 
         internal static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         internal static Vector3 Cross(Vector3 a, Vector3 b) =>
@@ -174,11 +171,8 @@ namespace UnityEngine
 
         public static Color red => new Color(1f, 0f, 0f, 1f);
 
-        public static Color Lerp(Color x, Color y, float t)
-        {
-            t = Mathf.Clamp(t, 0f, 1f);
-            return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
-        }
+        public static Color Lerp(Color x, Color y, float t) =>
+            new Color(Mathf.Lerp(x.r, y.r, t), Mathf.Lerp(x.g, y.g, t), Mathf.Lerp(x.b, y.b, t), Mathf.Lerp(x.a, y.a, t));
 
         public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
