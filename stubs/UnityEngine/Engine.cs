@@ -116,11 +116,11 @@ namespace UnityEngine
             Send(script, "Awake");
         }
 
-        /// <summary>Runs one frame of 0.02 s of scaled time.</summary>
-        public static void Frame()
+        /// <summary>Runs one frame, of 0.02 s unless another length is given, in scaled time.</summary>
+        public static void Frame(float seconds = 0.02f)
         {
             FrameCount++;
-            Time.deltaTime = 0.02f * Time.timeScale;
+            Time.deltaTime = seconds * Time.timeScale;
             now += (long)Math.Round(Time.deltaTime * (double)TicksPerSecond);
 
             foreach (MonoBehaviour script in RunningScripts())
