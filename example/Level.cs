@@ -399,7 +399,7 @@ public class Level
     {
         var go = new GameObject("Helicopter2");
         Child("Body", go).AddComponent<Renderer>();
-        EnemyWeaponOn(Child("Missile", go, 0f, -1.5f), SpecifiedTypeB.weapon_airForce2, 1f, false).enabled = false;
+        EnemyWeaponOn(Child("Missile", go, 0f, -1.5f), SpecifiedTypeB.weapon_airForce2, 50f, false).enabled = false;
         Helicopter2 jet = Unit<Helicopter2>(go, SpecifiedTypeA.airForce2, 2f, 15f, 2f);
         jet.ut_class = UnitClass.air;
         jet.bombReady = 1f;

@@ -57,13 +57,15 @@ public class CameraMovement : MonoBehaviour
             currentY = Mathf.Clamp(targetY + cameraYOffSet, cameraMinY, 40);
             // A stageLock of 0 means no limit; otherwise x is held between 0 and stageLock.
             if (stageLock != 0) { currentX = Mathf.Clamp (currentX, 0, stageLock);}
+            // The shake offsets only the shown x, so it never builds up in currentX.
+            float shakeX = 0f;
             if(cameraShaking > 0)
             {
-                currentX += Random.Range(-cameraShaking, cameraShaking);
+                shakeX = Random.Range(-cameraShaking, cameraShaking);
                 currentY += Random.Range(-cameraShaking, cameraShaking);
             }
 
-            myTransform.position = new Vector3(currentX, currentY, cameraZOffSet);
+            myTransform.position = new Vector3(currentX + shakeX, currentY, cameraZOffSet);
             // The ±40 bounds are what enemies use for their turning and despawn edges.
             minX = currentX - 40;
             maxX = currentX + 40;

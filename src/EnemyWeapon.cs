@@ -40,7 +40,7 @@ public class EnemyWeapon : EnemyData
 	private void Update()
 	{
 		if (ut_typeB == SpecifiedTypeB.weapon_airForce2)
-			hC.myRigidbody.velocity = hC.myRigidbody.velocity + new Vector3(movementSpeed, 0f, 0f);
+			hC.myRigidbody.velocity = hC.myRigidbody.velocity + new Vector3(movementSpeed * Time.deltaTime, 0f, 0f);
 	}
 
 	public void t2ab1_bomb (float xSpeed, float ySpeed, float zSpeed, Quaternion rot1, Quaternion rot2, float duration)

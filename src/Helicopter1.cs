@@ -158,6 +158,7 @@ public class Helicopter1 : EnemyData
         if (hC.channel[0] == 25f)
         {
             isActivated = true;
+            h1ab2_oldX = hC.myTransform.position.x;
             CancelInvoke("h1ab1");
         }
     }

@@ -49,14 +49,13 @@ public class Helicopter2 : EnemyData
             hC.myTransform.rotation = Quaternion.Euler(0f, 180f, 0f);
         }
 
-        // Computed once from the deltaTime of that frame, so the per-frame step is fixed and speed
-        // depends on frame rate.
-        xMovement = direction * movementSpeed * Time.deltaTime;
+        // Per second; Update scales it by each frame's deltaTime.
+        xMovement = direction * movementSpeed;
     }
 
     private void Update()
     {
-        Vector3 movement = new Vector3(xMovement, yMovement, 0f) + hC.myTransform.position;
+        Vector3 movement = new Vector3(xMovement, yMovement, 0f) * Time.deltaTime + hC.myTransform.position;
         hC.myTransform.position = movement;
 
         //Destroy this enemy when removed by the camera in any cases.
@@ -89,7 +88,7 @@ public class Helicopter2 : EnemyData
             if (sinCurve <= Mathf.PI * its_loop_counts)
             {
                 sinCurve += (Mathf.PI * its_loop_counts) / rotationSpeed;
-                yMovement = Mathf.Sin(sinCurve) * -0.06f;
+                yMovement = Mathf.Sin(sinCurve) * -3f;
 
                 if (direction == -1)
                 {

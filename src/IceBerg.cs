@@ -139,8 +139,8 @@ public class IceBerg : FunctionList
         
         if (isFallingPieces)
         {
-            // Needs exact equality, so damage that skips past a threshold drops no piece.
-            if (health == smallIceBergHealth[currentPiece])
+            // Damage that skips past a threshold still drops that piece.
+            if (health <= smallIceBergHealth[currentPiece])
             {
                 smallIceBergs[currentPiece].parent = spawnHolder;
                 int amount = smallIceBergs[currentPiece].childCount;
@@ -169,7 +169,7 @@ public class IceBerg : FunctionList
                 }
             }
         }    
-        else if (health == 0)
+        else if (health <= 0)
         {
             int amount = 0;
             Transform[] rocks = new Transform[20];

@@ -93,7 +93,7 @@ public class MainBoss : EnemyData
         cooldown_track += 0.5f;
         cooldown_charge += 3.5f;
         cooldown_shoot += 1.6f;
-        cooldown_gatling += 2.0f;
+        cooldown_gatling += 2.2f;
         cooldown_volcano += 5f;
 
         // AutoSpell starts after 2 seconds and then checks the ranged abilities every 0.1 seconds.
@@ -412,6 +412,9 @@ public class MainBoss : EnemyData
         if (health <= 0 && !isDead)
         {
             isDead = true;
+            CancelInvoke("B2ab3");
+            CancelInvoke("B2ab4");
+            CancelInvoke("B2ab5");
             InvokeRepeating("DeathAnimation", 0, 0.02f);
         }
     }

@@ -53,13 +53,17 @@ public class MiniBoss : EnemyData {
         WeaponSetUp();
     }
 	/// <summary>
-	/// The death check comes first so a boss at zero health never starts another attack in the same
-	/// frame.
+	/// The death check comes first and ends the attacks under way, so a boss at zero health never
+	/// attacks again.
 	/// </summary>
 	void Update () {
         if (health <= 0 && !isDead)
         {
             isDead = true;
+            CancelInvoke("b1ab1");
+            CancelInvoke("b1ab2");
+            CancelInvoke("LaserGunBarrel_Rotate");
+            lgl_line.enabled = false;
             InvokeRepeating("DeathAnimation", 0.0f, 0.02f);
         }
         
@@ -126,7 +130,7 @@ public class MiniBoss : EnemyData {
     /// unlocks fighting.
     /// </summary>
     void Move() {
-        MoveForwardDistance -= movementSpeed * Time.deltaTime;
+        MoveForwardDistance -= movementSpeed * 0.02f;
 
         if (MoveForwardDistance <= 0)
         {
@@ -156,7 +160,7 @@ public class MiniBoss : EnemyData {
         else
         {
             cameraScript.cameraShaking = 0.25f;
-            transform.position += new Vector3(movementSpeed * Time.deltaTime, 0, 0);
+            transform.position += new Vector3(movementSpeed * 0.02f, 0, 0);
         }
     }
 
@@ -242,7 +246,7 @@ public class MiniBoss : EnemyData {
         if (rotatingFrame <= 40) {
             Quaternion LGB = Quaternion.Lerp(lgb_rotation1, lgb_rotation2, rotatingFrame / 40);
             lgb.rotation = LGB;
-            myAudio.Play();
+            if (rotatingFrame == 1) myAudio.Play();
         }
 
         if (rotatingFrame >= 40 && rotatingFrame <= 80) {

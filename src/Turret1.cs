@@ -91,11 +91,11 @@ public class Turret1 : EnemyData
             newRot = Quaternion.Euler(0f, 0f, angle);
             // The cooldown covers the 30-tick turn (0.6 s) plus the configured rest.
             hC.cd[1] = cooldown_turn + maxFrame * 0.02f;
-            // Already aimed: stop early with a short cooldown; channel[1] is not reset on this
-            // path.
+            // Already aimed: stop early with a short cooldown, and the next turn starts afresh.
             if(z == angle)
             {
                 hC.cd[1] = 0.1f;
+                hC.channel[1] = 0;
                 CancelInvoke("t1ab2");
             }
         }

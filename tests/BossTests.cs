@@ -30,12 +30,25 @@ public class BossTests : LevelTest
         Teleport(2455f, 0f);
         RunUntil(() => Clones("wp_miniboss missle").Any(), 100);
 
+        // Killed as its laser fires, the boss ends its attacks: no laser, no bomb, and no missile but a
+        // turret's shot under way.
+        RunUntil(() => laser.enabled, 300);
         boss.TakeDamage(Player.gameObject, 100);
+        GameObject[] fired = Clones("wp_miniboss bomb").Concat(Clones("wp_miniboss missle")).ToArray();
+        bool attacked = false;
+        int frame = 0;
+        void Watch()
+        {
+            if (++frame <= 36) fired = fired.Union(Clones("wp_miniboss missle")).ToArray();
+            attacked |= laser.enabled || Clones("wp_miniboss bomb").Concat(Clones("wp_miniboss missle")).Except(fired).Any();
+        }
         level.Run(1);
+        Watch();
         Assert.True(boss != null);
         Assert.False(PopUp("+500"));
         float before = 0f;
-        RunUntil(() => { bool paid = PopUp("+500"); if (!paid) before = Timer; return paid; }, 160);
+        RunUntil(() => { Watch(); bool paid = PopUp("+500"); if (!paid) before = Timer; return paid; }, 160);
+        Assert.False(attacked);
         level.Run(1);
         Assert.Equal(System.Math.Min(99f, before + 29.98f) - 0.02f, Timer, 2);
         Teleport(2455f, -40f);
@@ -91,8 +104,14 @@ public class BossTests : LevelTest
         Assert.Equal(boss.health, level.BossHealth.value);
         Assert.InRange(trail.value, boss.health, boss.health + 10f);
 
+        // Below 60% its volcano drops big mines, and its death ends the drops.
+        boss.TakeDamage(Player.gameObject, 20);
+        RunUntil(() => Clones("wp_mainboss_bigmine").Any(), 100);
         boss.TakeDamage(Player.gameObject, (int)boss.health);
-        RunUntil(() => Engine.SceneRequested != null, 600);
+        GameObject[] mines = Clones("wp_mainboss_bigmine");
+        bool dropped = false;
+        RunUntil(() => { dropped |= Clones("wp_mainboss_bigmine").Except(mines).Any(); return Engine.SceneRequested != null; }, 600);
+        Assert.False(dropped);
         Assert.Equal("Win", Engine.SceneRequested);
         Image white = level.Pause.GetComponent<SpawnMainBoss>().ui_whitePage;
         Assert.Equal(new Color(0f, 0f, 0f, 1f), white.color);

@@ -105,6 +105,8 @@ public class EnemyTests : LevelTest
         Assert.Equal(60f, heli.transform.position.y, 3);
         level.Run(30);
         Assert.Equal(40f, heli.transform.position.y, 3);
+        // The way from x 0 to its spawn is not travel, so the climb's end drops no bomb.
+        Assert.Empty(Clones("wp_air force1"));
 
         GameObject bomb = Fired("wp_air force1", 300);
         Assert.NotNull(bomb.GetComponentInChildren<ParticleSystem>());
@@ -129,6 +131,18 @@ public class EnemyTests : LevelTest
         level.Run(5);
         Assert.True(Math.Abs(missile.GetComponent<Rigidbody>().velocity.x) > speed);
 
+        // At twice the frame rate the jet moves and its missile speeds up as much per second.
+        float[] Steps(int frames, float seconds)
+        {
+            float x = jet.transform.position.x, v = missile.GetComponent<Rigidbody>().velocity.x;
+            for (int i = 0; i < frames; i++) Engine.Frame(seconds);
+            return new[] { jet.transform.position.x - x, missile.GetComponent<Rigidbody>().velocity.x - v };
+        }
+        float[] whole = Steps(5, 0.02f);
+        float[] halves = Steps(10, 0.01f);
+        Assert.Equal(whole[0], halves[0], 3);
+        Assert.Equal(whole[1], halves[1], 3);
+
         string score = level.UI.tx_score.text;
         RunUntil(() => { score = level.UI.tx_score.text; return !jet.transform.GetChild(0).gameObject.activeSelf; }, 1500);
         float x = jet.transform.position.x;
@@ -145,6 +159,12 @@ public class EnemyTests : LevelTest
         float down = gun.position.y;
         level.Run(30);
         Assert.Equal(down, gun.position.y);
+
+        // A player right of the turret is outside its turn, and its gun, already at 0, fires nothing.
+        Teleport(320f, -30f);
+        level.Run(150);
+        Assert.Equal(-33.5f, gun.position.y, 3);
+        Assert.Empty(Clones("wp_turret1"));
 
         Teleport(280f, -20f);
         level.Run(30);
@@ -254,15 +274,24 @@ public class EnemyTests : LevelTest
     }
 
     [Fact]
-    public void DamageStepsThatSkipAPiecesHealthDropNoPiece()
+    public void DamageThatSkipsAPiecesHealthStillDropsItAndDamagePastZeroBreaksTheBerg()
     {
+        IceBerg berg = level.IceBerg;
+        Transform[] pieces = Enumerable.Range(0, 4).Select(i => berg.transform.GetChild(i)).ToArray();
+        Transform rock = pieces[3].GetChild(0);
         level.Run(1);
-        level.IceBerg.TakeDamage(6);
+        berg.TakeDamage(6);
         level.Run(20);
-        level.IceBerg.TakeDamage(4);
-        Assert.Equal(10, level.IceBerg.health);
-        Assert.Equal(level.IceBerg.transform, level.IceBerg.transform.GetChild(0).parent);
-        Assert.Equal(4, level.IceBerg.transform.childCount);
+        Assert.Equal("Spawned Objects", pieces[0].parent.name);
+        berg.TakeDamage(4);
+        level.Run(20);
+        berg.TakeDamage(7);
+        level.Run(20);
+        Assert.All(pieces.Take(3), p => Assert.NotEqual(berg.transform, p.parent));
+
+        berg.TakeDamage(5);
+        Assert.Equal(-2, berg.health);
+        Assert.InRange(rock.position.y, 22.2f, 22.8f);
     }
 
     [Fact]
