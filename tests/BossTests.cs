@@ -39,8 +39,9 @@ public class BossTests : LevelTest
         int frame = 0;
         void Watch()
         {
-            if (++frame <= 36) fired = fired.Union(Clones("wp_miniboss missle")).ToArray();
-            attacked |= laser.enabled || Clones("wp_miniboss bomb").Concat(Clones("wp_miniboss missle")).Except(fired).Any();
+            GameObject[] missiles = Clones("wp_miniboss missle");
+            if (++frame <= 36) fired = fired.Union(missiles).ToArray();
+            attacked |= laser.enabled || Clones("wp_miniboss bomb").Concat(missiles).Except(fired).Any();
         }
         level.Run(1);
         Watch();
