@@ -191,7 +191,6 @@ public class EnemySpawn : FunctionList
 	private void Spawn (int whichGroup, int amount, bool Iswave)
 	{
 		//===怪物表列===
-		int outPutAmount = amount;
 		float beginX = myCamera.currentX;
 		float endX = myCamera.currentX;
 		float beginY = myCamera.currentY;
@@ -240,11 +239,11 @@ public class EnemySpawn : FunctionList
 				// and the third is never chosen.
 				Vector3 leaderPosition = new Vector3(xArray[Random.Range(0, 2)], beginY, 0f);
 				
-				for (var i = 0; i < outPutAmount; i++)
+				for (var i = 0; i < amount; i++)
 				{
 					// Members sit evenly on a 6-unit circle around the leader; with 4 jets they
 					// are 90 degrees apart.
-					Vector3 teamPosition = leaderPosition + PolarPosition (6f, i * (360f / outPutAmount));
+					Vector3 teamPosition = leaderPosition + PolarPosition (6f, i * (360f / amount));
 
 					var obj = Instantiate (spawn[whichGroup].reference, teamPosition, quaternionZero);
 					obj.transform.parent = spawn[whichGroup].spawnHoder;
@@ -258,10 +257,10 @@ public class EnemySpawn : FunctionList
 
 				// Members are spread evenly from begin to end; a single member sits at the begin
 				// point and no divide by zero occurs.
-				float xFrequency = outPutAmount > 1 ? xChange / (outPutAmount - 1) : 0f;
-				float yFrequency = outPutAmount > 1 ? yChange / (outPutAmount - 1) : 0f;
+				float xFrequency = amount > 1 ? xChange / (amount - 1) : 0f;
+				float yFrequency = amount > 1 ? yChange / (amount - 1) : 0f;
 
-				for (var i = 0; i < outPutAmount; i++)
+				for (var i = 0; i < amount; i++)
 				{
 					var position = new Vector3(beginX + xFrequency * i, beginY + yFrequency * i, 0f);
 
@@ -276,7 +275,7 @@ public class EnemySpawn : FunctionList
 			//===生成隨機單一敵機===
 			if (spawn[whichGroup].spawnType == SpawnType.jet)
 			{
-				for (var i = 0; i < outPutAmount; i++)
+				for (var i = 0; i < amount; i++)
 				{
 					//--對敵機型態-jet的處理方式--
 					float[] xArray = { beginX, endX };
@@ -288,7 +287,7 @@ public class EnemySpawn : FunctionList
 
 			} else
 			{
-				for (var i = 0; i < outPutAmount; i++)
+				for (var i = 0; i < amount; i++)
 				{
 					//--其他敵機型態的處理方式--
 					var position = new Vector3(Random.Range(beginX, endX), Random.Range(beginY, endY), 0f);

@@ -148,14 +148,12 @@ public class EnemyWeapon : EnemyData
 			Quaternion lerpQuat = Quaternion.Lerp(rotation1, rotation2, frame / 20f);
 			hC.myTransform.rotation = lerpQuat;
 
-			Vector3 wobble = hC.myTransform.position += new Vector3 (direction * 2f / 20f, yMovement / 20f, -10f * Time.deltaTime);
-			hC.myTransform.position = wobble;
+			hC.myTransform.position += new Vector3 (direction * 2f / 20f, yMovement / 20f, -10f * Time.deltaTime);
 		}
 
 		if (frame == 21f)
 		{
-			Vector3 wobble = hC.myTransform.position += new Vector3 (xMovement * direction *Time.deltaTime, 0f, 0f);
-			hC.myTransform.position = wobble;
+			hC.myTransform.position += new Vector3 (xMovement * direction *Time.deltaTime, 0f, 0f);
 
 			// Frame 21 loops back to 20, so the missile cruises sideways until it is within a
 			// random 3..8 units of the target or has no direction.
@@ -175,14 +173,12 @@ public class EnemyWeapon : EnemyData
 			hC.myTransform.rotation = lerpQuat;
 
 			float direction2 = Mathf.Lerp (xMovement * direction *Time.deltaTime, 0f, (frame - 22f) / 20f);
-			Vector3 wobble = hC.myTransform.position += new Vector3 (direction2, -yMovement / 20f, 0f);
-			hC.myTransform.position = wobble;
+			hC.myTransform.position += new Vector3 (direction2, -yMovement / 20f, 0f);
 		}
 
 		if (frame > 42f)
 		{
-			Vector3 wobble = hC.myTransform.position += new Vector3 (0f, -20f * Time.deltaTime, 0f);
-			hC.myTransform.position = wobble;
+			hC.myTransform.position += new Vector3 (0f, -20f * Time.deltaTime, 0f);
 		}
 	}
 

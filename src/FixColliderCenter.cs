@@ -17,7 +17,6 @@ public class FixColliderCenter : MonoBehaviour
 	/// </summary>
 	private void Update()
 	{
-		float zValue = 0f - myTransform.position.z;
-		myColllider.center = new Vector3(0f, 0f, zValue);
+		myColllider.center = new Vector3(0f, 0f, -myTransform.position.z);
 	}
 }

@@ -48,15 +48,12 @@ public class Helicopter1 : EnemyData
             //Ability 1 code.
             if (hC.xDistance >= 2f) //NavMeshAgent set target first until he reached near your target.
             {
-                Vector3 vector3;
-                
-                Vector3 target_position = hC.target.position;
                 // Aims 10 units past the player in the current x direction, so the helicopter
                 // overshoots and turns back; y is fixed at -50 and the height comes from
                 // baseOffset.
-                vector3 = new Vector3(target_position.x + 10f * hC.xDirection, -50f, 0f);
+                Vector3 destination = new Vector3(hC.target.position.x + 10f * hC.xDirection, -50f, 0f);
                 
-                hC.myNavMeshAgent.SetDestination(vector3);
+                hC.myNavMeshAgent.SetDestination(destination);
                 hC.myNavMeshAgent.speed = movementSpeed / 1f;
             }
             else
@@ -124,8 +121,7 @@ public class Helicopter1 : EnemyData
     {
         rotate_count++;
         float angle = Mathf.Lerp(rotate_oldY, rotate_newY, rotate_count / rotate_frame);
-        Quaternion rotationAngle = Quaternion.Euler(0f, angle, 0f);
-        hC.myTransform.rotation = rotationAngle;
+        hC.myTransform.rotation = Quaternion.Euler(0f, angle, 0f);
         // Speed falls toward zero as the turn goes on and is restored to full when it ends.
         hC.myNavMeshAgent.speed = Mathf.Lerp(movementSpeed, 0f, rotate_count / rotate_frame);
 

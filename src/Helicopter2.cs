@@ -55,13 +55,11 @@ public class Helicopter2 : EnemyData
 
     private void Update()
     {
-        Vector3 movement = new Vector3(xMovement, yMovement, 0f) * Time.deltaTime + hC.myTransform.position;
-        hC.myTransform.position = movement;
+        hC.myTransform.position += new Vector3(xMovement, yMovement, 0f) * Time.deltaTime;
 
         //Destroy this enemy when removed by the camera in any cases.
-        Vector3 position = transform.position;
         // Killed by dealing 100 damage once it is more than 30 units outside the camera's x range.
-        if (position.x <= hC.myCamera.minX - 30f || transform.position.x >= hC.myCamera.maxX + 30f)
+        if (transform.position.x <= hC.myCamera.minX - 30f || transform.position.x >= hC.myCamera.maxX + 30f)
         {
             GetComponent<EnemyData>().TakeDamage(null, 100);
         }

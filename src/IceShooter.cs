@@ -79,7 +79,7 @@ public class IceShooter : EnemyData
                 myRay.origin = hit.point;
                 myRay.direction = -hC.myTransform.forward;
 
-                GameObject iceCube1 = Instantiate(iceCubePrefab, hit.point, Quaternion.Euler(Random.Range(0, 360), Random.Range(0, 360), Random.Range(0, 360)), iceCubeHoder.transform);
+                Instantiate(iceCubePrefab, hit.point, Quaternion.Euler(Random.Range(0, 360), Random.Range(0, 360), Random.Range(0, 360)), iceCubeHoder.transform);
             }
             else
             {
@@ -128,7 +128,7 @@ public class IceShooter : EnemyData
             }
             
             Vector3 lastPoint = myRay.origin + myRay.direction * beamLength_reverse;
-            GameObject iceCube2 = Instantiate(iceCubePrefab, lastPoint, Quaternion.Euler(Random.Range(0, 360), Random.Range(0, 360), Random.Range(0, 360)), iceCubeHoder.transform);
+            Instantiate(iceCubePrefab, lastPoint, Quaternion.Euler(Random.Range(0, 360), Random.Range(0, 360), Random.Range(0, 360)), iceCubeHoder.transform);
             Debug.DrawRay(myRay.origin, myRay.direction * beamLength_reverse, Color.red);
         }
     }

@@ -142,9 +142,9 @@ public class MainBoss : EnemyData
             // new track or charge can start.
             if (xMove != 0 || yMove != 0)
             {
-                // The += moves the transform first. The clamped copy is then written back, which
-                // keeps the boss inside its arena box.
-                Vector3 position = hC.myTransform.position += new Vector3(xMove, yMove, 0);
+                // The moved position is clamped before it is written back, which keeps the boss
+                // inside its arena box.
+                Vector3 position = hC.myTransform.position + new Vector3(xMove, yMove, 0);
                 position.x = Mathf.Clamp(position.x, 3175f, 3225f);
                 position.y = Mathf.Clamp(position.y, -26.5f, 24.5f);
                 hC.myTransform.position = position;

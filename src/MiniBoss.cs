@@ -218,10 +218,8 @@ public class MiniBoss : EnemyData {
         }
 
             if (rotatingFrame <= 50) {
-            Quaternion LG = Quaternion.Lerp(lg_rotation1, lg_rotation2, rotatingFrame / 50);
-            Quaternion LGB = Quaternion.Lerp(lgb_rotation1, lgb_rotation2, rotatingFrame / 50);
-            lg.rotation = LG;
-            lgb.rotation = LGB;
+            lg.rotation = Quaternion.Lerp(lg_rotation1, lg_rotation2, rotatingFrame / 50);
+            lgb.rotation = Quaternion.Lerp(lgb_rotation1, lgb_rotation2, rotatingFrame / 50);
         }
 
         // The stored rotations become the new start pose only at frame 100, and LaserGun keeps
@@ -244,8 +242,7 @@ public class MiniBoss : EnemyData {
         rotatingFrame++;
 
         if (rotatingFrame <= 40) {
-            Quaternion LGB = Quaternion.Lerp(lgb_rotation1, lgb_rotation2, rotatingFrame / 40);
-            lgb.rotation = LGB;
+            lgb.rotation = Quaternion.Lerp(lgb_rotation1, lgb_rotation2, rotatingFrame / 40);
             if (rotatingFrame == 1) myAudio.Play();
         }
 
@@ -480,8 +477,7 @@ public class MiniBoss : EnemyData {
             // resumes without a jump.
             pos.y = Mathf.Clamp((pos.y + cameraScript.cameraYOffSet), cameraScript.cameraMinY, 40);
             pos.z = cameraScript.cameraZOffSet;
-            Vector3 pos2 = Vector3.Lerp(cameraDefaultPos, pos, (f - 175) / 25);
-            cameraScript.transform.position = pos2;
+            cameraScript.transform.position = Vector3.Lerp(cameraDefaultPos, pos, (f - 175) / 25);
 
             if (f == 200)
             {

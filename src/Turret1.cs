@@ -76,13 +76,10 @@ public class Turret1 : EnemyData
 
         if (now == 1)
         {
-            Quaternion rot = gun.rotation;
-            Vector3 temp = rot.eulerAngles;
-            float z = temp.z;
+            float z = gun.rotation.eulerAngles.z;
 
-            float angle = 0;
             // The +190 offset and the cut below 250 snap any angle under 250 to 0.
-            angle = GetAngleBetweenVectors(hC.myTransform.position, hC.target.position) + 190f;
+            float angle = GetAngleBetweenVectors(hC.myTransform.position, hC.target.position) + 190f;
             if (angle < 250)
             {
                 angle = 0;
@@ -99,8 +96,7 @@ public class Turret1 : EnemyData
                 CancelInvoke("t1ab2");
             }
         }
-        Quaternion rotation = Quaternion.Lerp(oldRot, newRot, now / maxFrame);
-        gun.rotation = rotation;
+        gun.rotation = Quaternion.Lerp(oldRot, newRot, now / maxFrame);
 
         // Runs one extra tick past 30, then tries a three-shot volley at 0.25-second spacing.
         if (now > maxFrame)
