@@ -149,7 +149,7 @@ public class Helicopter1 : EnemyData
 
         // Takes 25 steps from oldHeight to oldHeight + heightAdjust. The +50 offsets the -50
         // destination y used in Update.
-        hC.myNavMeshAgent.baseOffset = Mathf.Lerp(oldHeight, newHeight, (float)hC.channel[0] / 25f) + 50f;
+        hC.myNavMeshAgent.baseOffset = Mathf.Lerp(oldHeight, newHeight, hC.channel[0] / 25f) + 50f;
 
         if (hC.channel[0] == 25f)
         {

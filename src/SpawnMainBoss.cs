@@ -2,8 +2,8 @@ using UnityEngine.UI;
 using UnityEngine;
 
 public class SpawnMainBoss : FunctionList {
-    UnityEngine.Color[] colorFade = new UnityEngine.Color[4];
-    UnityEngine.Vector3[] scaleLerp = new UnityEngine.Vector3[2];
+    Color[] colorFade = new Color[4];
+    Vector3[] scaleLerp = new Vector3[2];
     public GameObject bossSpawn;
     public GameObject bossPrefab;
     public Image ui_bossProfile, ui_whitePage;
@@ -25,10 +25,10 @@ public class SpawnMainBoss : FunctionList {
 
     void Start() {
         water_mat = water.materials;
-        colorFade[0] = new UnityEngine.Color(0, 0, 0, 0);
-        colorFade[1] = new UnityEngine.Color(1, 1, 1, 1);
-        colorFade[2] = new UnityEngine.Color(1, 1, 1, 0);
-        colorFade[3] = new UnityEngine.Color(1, 1, 1, 1);
+        colorFade[0] = new Color(0, 0, 0, 0);
+        colorFade[1] = new Color(1, 1, 1, 1);
+        colorFade[2] = new Color(1, 1, 1, 0);
+        colorFade[3] = new Color(1, 1, 1, 1);
         scaleLerp[0] = new Vector3(0.1f, 0.1f, 0.1f);
         scaleLerp[1] = scaleLerp[0] * 30;
         uiScript = GameObject.Find("Script Holder").GetComponent<InGameUI>();
