@@ -49,7 +49,7 @@ public class EnemySpawn : FunctionList
 		quaternionZero = Quaternion.Euler(0f, 0f, 0f);
 		FixMaximumAmount();
 
-		InvokeRepeating("EverySecond", 0f, 2f);
+		InvokeRepeating("EveryTwoSeconds", 0f, 2f);
 	}
 
 	//===一開始時，搬運作業===
@@ -139,9 +139,9 @@ public class EnemySpawn : FunctionList
 	}
 
 	/// <summary>
-	/// Runs every 2 s despite the name, which is why the cooldown below is reduced by 2 per call.
+	/// Runs every 2 s, which is why the cooldown below is reduced by 2 per call.
 	/// </summary>
-	private void EverySecond()
+	private void EveryTwoSeconds()
 	{
 		for (var i = 0; i < spawn.Length; i++)
 		{

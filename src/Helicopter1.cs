@@ -161,13 +161,13 @@ public class Helicopter1 : EnemyData
 
     private void h1ab2()
     {
-        Vector3 vector3 = transform.position;
+        Vector3 dropPosition = transform.position;
         // Spawns one unit below the helicopter on the z = 0 plane.
-        vector3.y -= 1;
-        vector3.z = 0;
+        dropPosition.y -= 1;
+        dropPosition.z = 0;
         h1ab2_travelledDistance = 0f;
 
-        GameObject bomb = Instantiate(bombPrefab, vector3, Quaternion.Euler(-90f, 0f, 0f));
+        GameObject bomb = Instantiate(bombPrefab, dropPosition, Quaternion.Euler(-90f, 0f, 0f));
         // The fire effect is placed 3 units above the bomb and then parented to it, so it follows
         // the bomb and is destroyed with it.
         ParticleSystem fire = NewParticleSystem("fire01", bomb.transform.position + new Vector3(0f, 3f, 0f), Vector3.zero, 1f);

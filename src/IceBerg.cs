@@ -75,10 +75,10 @@ public class IceBerg : FunctionList
         {
             int count = 0;
 
-            int num_1 = transform.childCount;
+            int pieceAmount = transform.childCount;
             smallPieceAmount = 0;
 
-            for (int i = 0; i < num_1; i++)
+            for (int i = 0; i < pieceAmount; i++)
             {
                 Transform temp = transform.GetChild(i); 
                 count = temp.transform.childCount;

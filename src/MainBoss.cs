@@ -258,10 +258,10 @@ public class MainBoss : EnemyData
         // The guns turn over ticks 1–20, fire from tick 30, and turn back over ticks 60–80.
         if (channel >= 1 && channel <= 20)
         {
-            float slerp = channel / 20;
+            float lerp = channel / 20;
 
-            Quaternion turnPhase0 = Quaternion.Lerp(b2ab3_rot[0], b2ab3_rot[1], slerp);
-            Quaternion turnPhase1 = Quaternion.Lerp(b2ab3_rot[2], b2ab3_rot[3], slerp);
+            Quaternion turnPhase0 = Quaternion.Lerp(b2ab3_rot[0], b2ab3_rot[1], lerp);
+            Quaternion turnPhase1 = Quaternion.Lerp(b2ab3_rot[2], b2ab3_rot[3], lerp);
 
             b2ab3_topGun.rotation = turnPhase0;
             b2ab3_BottomGun.rotation = turnPhase1;
@@ -428,25 +428,25 @@ public class MainBoss : EnemyData
         // of the transform's second child.
         if (channel == 1)
         {
-            Transform pos = hC.myTransform.GetChild(1);
-            int count = pos.childCount;
+            Transform explodeParent = hC.myTransform.GetChild(1);
+            int count = explodeParent.childCount;
             death_pos = new Vector3[count];
             isPointUsed = new bool[count];
             for (int i = 0; i < count; i++)
             {
-                death_pos[i] = pos.GetChild(i).transform.position;
+                death_pos[i] = explodeParent.GetChild(i).transform.position;
             }
         }
 
         if (channel >= 1 && channel <= 200)
         {
-            int explodeFrame = 25;
-            int frameCost = 200 / explodeFrame;
-            for (int i = 0; i < explodeFrame; i++)
+            int explodeAmount = 25;
+            int explodeCycle = 200 / explodeAmount;
+            for (int i = 0; i < explodeAmount; i++)
             {
-                // frameCost is 200 / 25 = 8, so a burst fires on frame 1 and then on frames 8, 16,
+                // explodeCycle is 200 / 25 = 8, so a burst fires on frame 1 and then on frames 8, 16,
                 // … up to 192. The break stops any later i from firing the same frame twice.
-                if (channel == 1 || channel == frameCost * i)
+                if (channel == 1 || channel == explodeCycle * i)
                 {
                     // Each burst picks random death points until it finds one not yet used this
                     // cycle; the break below ends the search after the first hit.
@@ -493,9 +493,9 @@ public class MainBoss : EnemyData
         {
             // Over ticks 250–500 (5 seconds), the overlay goes from clear white to opaque black
             // and the music fades from 1 to 0. The scene then loads on tick 500.
-            float cost = (channel - 250) / 250;
-            ui_whitePage.color = Color.Lerp(colorFade[0], colorFade[1], cost);
-            backGroundMusic.volume = Mathf.Lerp(1, 0, cost);
+            float progress = (channel - 250) / 250;
+            ui_whitePage.color = Color.Lerp(colorFade[0], colorFade[1], progress);
+            backGroundMusic.volume = Mathf.Lerp(1, 0, progress);
         }
 
         if (channel == 500)

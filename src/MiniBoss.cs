@@ -271,14 +271,14 @@ public class MiniBoss : EnemyData {
             if (rotatingFrame >= 55 && rotatingFrame <= 65) {
                 // The beam grows 8 units per tick up to 80, and its width follows a half sine that
                 // is widest at tick 60.
-                float max = (rotatingFrame - 55) * (Mathf.PI / 10); float dist = (rotatingFrame - 55) * 8;
+                float angle = (rotatingFrame - 55) * (Mathf.PI / 10); float dist = (rotatingFrame - 55) * 8;
 
                 Vector3 pos1 = laserStart;
                 Vector3 pos2 = pos1 + laserDirection * dist;
 
                 lgl_line.SetPosition(0, pos1);
                 lgl_line.SetPosition(1, pos2);
-                lgl_line.startWidth = Mathf.Sin(max) * 5;
+                lgl_line.startWidth = Mathf.Sin(angle) * 5;
 
                 laser.origin = pos1;
                 laser.direction = laserDirection;
@@ -303,9 +303,9 @@ public class MiniBoss : EnemyData {
             if (rotatingFrame >= 55 && rotatingFrame <= 80) {
                 // Over ticks 55-80 the light rises and falls on a half sine that peaks at tick
                 // 67.5 with range 100 and intensity 2.5.
-                float max = (rotatingFrame - 55) * (Mathf.PI / 25);
-                laserLight.range = Mathf.Sin(max) * 100;
-                laserLight.intensity = Mathf.Sin(max) * 2.5f;
+                float angle = (rotatingFrame - 55) * (Mathf.PI / 25);
+                laserLight.range = Mathf.Sin(angle) * 100;
+                laserLight.intensity = Mathf.Sin(angle) * 2.5f;
             }
 
             if (rotatingFrame == 65) {

@@ -93,13 +93,13 @@ public class SpawnMainBoss : FunctionList {
 
         if (frame >= 3 && frame <= 203)
         {
-            float max = ((frame - 3) / 200);
+            float progress = ((frame - 3) / 200);
             boss.transform.position += new Vector3(0, 0.05f, 0);
-            boss.transform.localScale = Vector3.Lerp(scaleLerp[0], scaleLerp[1], max);
+            boss.transform.localScale = Vector3.Lerp(scaleLerp[0], scaleLerp[1], progress);
             for (int i = 0; i < bossRenderer.Length; i++)
             {
-                bossRenderer[i].material.SetFloat("_LerpValue", Mathf.Lerp(0, 1, max));
-                bossRenderer[i].material.color = Color.Lerp(colorFade[0], colorFade[1], max);
+                bossRenderer[i].material.SetFloat("_LerpValue", Mathf.Lerp(0, 1, progress));
+                bossRenderer[i].material.color = Color.Lerp(colorFade[0], colorFade[1], progress);
             }
         }
 
@@ -110,14 +110,14 @@ public class SpawnMainBoss : FunctionList {
         // Water intensity fades from 50 to 0 over ticks 100-300; setting 50 again at tick 200 is
         // immediately overwritten in that same tick.
         if (frame >= 100 && frame <= 300) {
-            float max = ((frame - 100) / 200);
-            water_mat[1].SetFloat("_Intensity", Mathf.Lerp(50, 0, max));
+            float progress = ((frame - 100) / 200);
+            water_mat[1].SetFloat("_Intensity", Mathf.Lerp(50, 0, progress));
         }
 
         if (frame >= 295 && frame <= 300)
         {
-            float max = (frame - 295) / 5;
-            ui_whitePage.color = Color.Lerp(colorFade[2], colorFade[3], max);
+            float progress = (frame - 295) / 5;
+            ui_whitePage.color = Color.Lerp(colorFade[2], colorFade[3], progress);
         }
 
         if (frame == 300)
@@ -135,8 +135,8 @@ public class SpawnMainBoss : FunctionList {
 
         if (frame >= 300 && frame <= 350)
         {
-            float max = (frame - 300) / 50;
-            ui_whitePage.color = Color.Lerp(colorFade[3], colorFade[2], max);
+            float progress = (frame - 300) / 50;
+            ui_whitePage.color = Color.Lerp(colorFade[3], colorFade[2], progress);
         }
 
         // The real boss's collider and script are switched on only after the fade ends, so it
