@@ -51,10 +51,10 @@ public class Turret1 : EnemyData
     {
         hC.channel[0]++;
         float now = hC.channel[0];
-        int f = 25;
+        int maxFrame = 25;
         // 25 ticks of 4.5/25 raise the gun and collider by 4.5 units in total.
-        float gunZ = 4.5f / f;
-        float bodyZ = 4.5f / f;
+        float gunZ = 4.5f / maxFrame;
+        float bodyZ = 4.5f / maxFrame;
         gun.position += new Vector3(0f, gunZ, 0);
         myCollider.center += new Vector3(0f, bodyZ, 0);
 
@@ -62,7 +62,7 @@ public class Turret1 : EnemyData
         {
             PlayAudio("turning0", .75f, 2f);
         }
-        if (now == 25)
+        if (now == maxFrame)
         {
             isActivated = true;
             CancelInvoke("t1ab1");
