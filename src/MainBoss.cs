@@ -450,7 +450,7 @@ public class MainBoss : EnemyData
                 {
                     // Each burst picks random death points until it finds one not yet used this
                     // cycle; the break below ends the search after the first hit.
-                    for (int b = 0; b < 5; b = 0, b++)
+                    while (true)
                     {
                         int j = Random.Range(0, death_pos.Length);
                         if (!isPointUsed[j])
